@@ -99,8 +99,11 @@ namespace AvatarTower {
             base.Initialize();
 
             WriteLog("AvatarTower.Initialize", "Initialize Controller");
-            //initialize XBox Controller
-            mInputController = new XboxController(this, mInputQueue);
+            //initialize XBox Controller, or the keyboard when no gamepad is connected at start
+            if (GamePad.GetState(PlayerIndex.One).IsConnected)
+                mInputController = new XboxController(this, mInputQueue);
+            else
+                mInputController = new KeyboardMouseController(this, mInputQueue);
             // The controller is created after base.Initialize, so it is not a registered
             // component. Update has to call it explicitly.
             mInputController.Initialize();

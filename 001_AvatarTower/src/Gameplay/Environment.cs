@@ -97,6 +97,13 @@ namespace AvatarTower.Gameplay
         private IGlobalParticleSystem mPartService;
         #endregion
 
+        /// <summary>
+        /// The background tower without a player: it scrolls by itself and never ends.
+        /// </summary>
+        public Environment(Game game) : this(game, null)
+        {
+        }
+
         public Environment(Game game, Player player)
         {
             mGame = game;

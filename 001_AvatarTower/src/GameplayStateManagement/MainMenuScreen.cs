@@ -47,6 +47,17 @@ namespace AvatarTower.GameplayStateManagement
             mLogoTexture = ScreenManager.Game.Content.Load<Texture2D>("gamestatemanagement/logo");
         }
 
+        public override void Draw(GameTime gameTime)
+        {
+            base.Draw(gameTime);
+
+            // The logo sits centred above the menu.
+            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
+            spriteBatch.Begin();
+            spriteBatch.Draw(mLogoTexture, new Vector2(640 - mLogoTexture.Width / 2, 16), new Color(255, 255, 255, TransitionAlpha));
+            spriteBatch.End();
+        }
+
         private void PlayGameMenuEntrySelected(object sender, EventArgs e)
         {
             // After five retries, starting a game shows the purchase screen instead of a new game.

@@ -45,7 +45,7 @@ namespace AvatarTower.GameplayStateManagement
             TransitionOffTime = TimeSpan.FromSeconds(0.2);
 
             // Puts input back into menu mode for as long as the box is shown.
-            AvatarTower.Controller.InputController.IsMenu = true;
+            Controller.InputController.IsMenu = true;
         }
 
         public override void LoadContent()

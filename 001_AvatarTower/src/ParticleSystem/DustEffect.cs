@@ -14,7 +14,7 @@ namespace AvatarTower.ParticleSystem
         /// </summary>
         private const int maxParticles = 6;
 
-        public DustEffect(AvatarTower.ParticleSystem.ParticleSystem partSystem, Vector3 position)
+        public DustEffect(ParticleSystem partSystem, Vector3 position)
             : base(partSystem, position, 500)
         {
             // Six particles per landing or wall bounce.

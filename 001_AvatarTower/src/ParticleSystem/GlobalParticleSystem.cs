@@ -16,15 +16,15 @@ namespace AvatarTower.ParticleSystem
         private ICamera mCam;
 
         private List<ParticleEffect> effectList;
-        private List<AvatarTower.ParticleSystem.ParticleSystem> mSystemList;
-        private AvatarTower.ParticleSystem.ParticleSystem mDustPartSystem;
-        private AvatarTower.ParticleSystem.ParticleSystem mSparkleRedPartSystem;
-        private AvatarTower.ParticleSystem.ParticleSystem mSparkleGreenPartSystem;
-        private AvatarTower.ParticleSystem.ParticleSystem mSparkleBluePartSystem;
-        private AvatarTower.ParticleSystem.ParticleSystem mSparkleYellowPartSystem;
-        private AvatarTower.ParticleSystem.ParticleSystem mOutburstPartSystem;
-        private AvatarTower.ParticleSystem.ParticleSystem mFirePartSystem;
-        private AvatarTower.ParticleSystem.ParticleSystem mSmokePartSystem;
+        private List<ParticleSystem> mSystemList;
+        private ParticleSystem mDustPartSystem;
+        private ParticleSystem mSparkleRedPartSystem;
+        private ParticleSystem mSparkleGreenPartSystem;
+        private ParticleSystem mSparkleBluePartSystem;
+        private ParticleSystem mSparkleYellowPartSystem;
+        private ParticleSystem mOutburstPartSystem;
+        private ParticleSystem mFirePartSystem;
+        private ParticleSystem mSmokePartSystem;
 
 
         public GlobalParticleSystem(Game game)
@@ -34,7 +34,7 @@ namespace AvatarTower.ParticleSystem
             mCam = (ICamera) game.Services.GetService(typeof (ICamera));
 
             effectList = new List<ParticleEffect>();
-            mSystemList = new List<AvatarTower.ParticleSystem.ParticleSystem>();
+            mSystemList = new List<ParticleSystem>();
         }
 
         /// <summary>
@@ -48,14 +48,14 @@ namespace AvatarTower.ParticleSystem
 
         protected override void LoadContent()
         {
-            mDustPartSystem = new AvatarTower.ParticleSystem.ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/DustSettings");
-            mSparkleRedPartSystem = new AvatarTower.ParticleSystem.ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SparkleSettingsRed");
-            mSparkleGreenPartSystem = new AvatarTower.ParticleSystem.ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SparkleSettingsGreen");
-            mSparkleBluePartSystem = new AvatarTower.ParticleSystem.ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SparkleSettingsBlue");
-            mSparkleYellowPartSystem = new AvatarTower.ParticleSystem.ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SparkleSettingsYellow");
-            mFirePartSystem = new AvatarTower.ParticleSystem.ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/FireSettings");
-            mSmokePartSystem = new AvatarTower.ParticleSystem.ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SmokePlumeSettings");
-            mOutburstPartSystem = new AvatarTower.ParticleSystem.ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/OutburstSettings");
+            mDustPartSystem = new ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/DustSettings");
+            mSparkleRedPartSystem = new ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SparkleSettingsRed");
+            mSparkleGreenPartSystem = new ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SparkleSettingsGreen");
+            mSparkleBluePartSystem = new ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SparkleSettingsBlue");
+            mSparkleYellowPartSystem = new ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SparkleSettingsYellow");
+            mFirePartSystem = new ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/FireSettings");
+            mSmokePartSystem = new ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/SmokePlumeSettings");
+            mOutburstPartSystem = new ParticleSystem(this.Game, this.Game.Content, "ParticleSystem/OutburstSettings");
             
             mDustPartSystem.LoadContent();
             mSparkleRedPartSystem.LoadContent();
@@ -116,7 +116,7 @@ namespace AvatarTower.ParticleSystem
 
             // Systems are updated after the spawns above so new particles advance in the same
             // frame.
-            foreach (AvatarTower.ParticleSystem.ParticleSystem p in mSystemList)
+            foreach (ParticleSystem p in mSystemList)
                 if (p != null)
                     p.Update(gameTime);
         }
@@ -126,7 +126,7 @@ namespace AvatarTower.ParticleSystem
             foreach (ParticleEffect p in effectList)
                 p.Draw(gameTime);
 
-            foreach (AvatarTower.ParticleSystem.ParticleSystem p in mSystemList)
+            foreach (ParticleSystem p in mSystemList)
             {
                 // The camera is re-sent every frame because the view moves as the player climbs.
                 p.SetCamera(mCam.View, mCam.Projection);
