@@ -60,8 +60,9 @@ namespace AvatarTower.GameplayStateManagement
 
         private void PlayGameMenuEntrySelected(object sender, EventArgs e)
         {
-            // After five retries, starting a game shows the purchase screen instead of a new game.
-            if (GameplayScreen.Retries >= 5)
+            // After five retries in trial mode, starting a game shows the purchase screen instead
+            // of a new game.
+            if (Guide.IsTrialMode && GameplayScreen.Retries >= 5)
             {
                 LoadingScreen.Load(ScreenManager, false, new GameScreen[] { null, new BuyScreen() });
             }

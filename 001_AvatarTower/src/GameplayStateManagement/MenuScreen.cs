@@ -21,7 +21,7 @@ namespace AvatarTower.GameplayStateManagement
 
         #region Properties
 
-        protected IList<MenuEntry> MenuEntries
+        public IList<MenuEntry> MenuEntries
         {
             get { return mMenuEntries; }
         }
