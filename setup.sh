@@ -23,6 +23,7 @@ dotnet tool restore
 
 prefix="$PWD/.setup/wine"
 if [ ! -f "$prefix/drive_c/mgdotnet/d3dcompiler_47.dll" ]; then
+    mkdir -p "$prefix"
     WINEPREFIX="$prefix" WINEARCH=win64 WINEDEBUG=-all wine64 wineboot --init
     dotnet publish tools/WineDotnet/WineDotnet.csproj -c Release -r win-x64 --self-contained \
         -p:DisableTransitiveFrameworkReferenceDownloads=true -o "$prefix/drive_c/mgdotnet"
