@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-packages="wine wine64 libminizip1 xvfb xauth libgl1-mesa-dri fonts-dejavu-core"
+packages="wine wine64 libminizip1 xvfb xauth libgl1-mesa-dri fontconfig fonts-dejavu-core libasound2"
 missing=""
 for package in $packages; do
     dpkg -s "$package" >/dev/null 2>&1 || missing="$missing $package"
