@@ -29,7 +29,6 @@ namespace AvatarTower.Audio
         /// Every sound started and not yet known to be over, with its name.
         /// </summary>
         List<KeyValuePair<string, SoundEffectInstance>> mActiveSounds = new List<KeyValuePair<string, SoundEffectInstance>>();
-        List<SoundEffectInstance> mLoopedSounds = new List<SoundEffectInstance>();
 
         string mCurrentSong;
         float mMusicVolume = 1;
@@ -146,7 +145,6 @@ namespace AvatarTower.Audio
         {
             SoundEffectInstance instance = StartSound(soundName, volume);
             instance.IsLooped = true;
-            mLoopedSounds.Add(instance);
         }
 
         SoundEffectInstance StartSound(string soundName, float volume)
@@ -160,9 +158,11 @@ namespace AvatarTower.Audio
 
         public void StopLoopedSound()
         {
-            foreach (SoundEffectInstance instance in mLoopedSounds)
-                instance.Stop();
-            mLoopedSounds.Clear();
+            foreach (KeyValuePair<string, SoundEffectInstance> sound in mActiveSounds)
+            {
+                if (sound.Value.IsLooped)
+                    sound.Value.Stop();
+            }
         }
 
         public void PlayOneOfCategory(string categoryName)
@@ -196,7 +196,6 @@ namespace AvatarTower.Audio
             foreach (KeyValuePair<string, SoundEffectInstance> sound in mActiveSounds)
                 sound.Value.Stop();
             mActiveSounds.Clear();
-            mLoopedSounds.Clear();
         }
 
         /// <summary>

@@ -45,9 +45,6 @@ namespace AvatarTower.GameplayStateManagement
             mManager = new Manager(ScreenManager.Game, ScreenManager.InputQueue);
             mManager.LoadContent();
             StartGame();
-
-            // Loading took a while; the first frame should not try to catch up.
-            ScreenManager.Game.ResetElapsedTime();
         }
 
         public override void UnloadContent()
