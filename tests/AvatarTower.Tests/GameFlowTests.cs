@@ -47,6 +47,74 @@ namespace AvatarTower.Tests
         }
 
         [Fact]
+        public void CreditsAndBluefinGamesOpenFromTheTrialMenuAndEscapeCloses()
+        {
+            Guide.SimulateTrialMode = true;
+            mGame.ToMainMenu();
+
+            // Credits, the second entry, shows only Back in the legend.
+            mGame.Press(Keys.Down);
+            mGame.Press(Keys.Enter);
+            Assert.True(mGame.StepUntil(() => mGame.TopScreen is CreditsScreen, 2));
+            Assert.True(mGame.ScreenManager.ShowOnlyCancel);
+            mGame.Press(Keys.Escape);
+            Assert.True(mGame.StepUntil(() => mGame.TopScreen is MainMenuScreen && mGame.TopScreen.IsActive, 2));
+            Assert.False(mGame.ScreenManager.ShowOnlyCancel);
+
+            // Bluefin Games is the next entry.
+            mGame.Press(Keys.Down);
+            mGame.Press(Keys.Enter);
+            Assert.True(mGame.StepUntil(() => mGame.TopScreen is PELVABEXScreen, 2));
+            mGame.Press(Keys.Escape);
+            Assert.True(mGame.StepUntil(() => mGame.TopScreen is MainMenuScreen && mGame.TopScreen.IsActive, 2));
+        }
+
+        [Fact]
+        public void ExitAsksFirstAndNoKeepsTheMainMenu()
+        {
+            mGame.ToMainMenu();
+            GameScreen menu = mGame.TopScreen;
+
+            // Up from Start wraps round to Exit, the last entry.
+            mGame.Press(Keys.Up);
+            mGame.Press(Keys.Enter);
+            Assert.True(mGame.StepUntil(() => mGame.TopScreen is MessageBoxScreen, 2));
+
+            mGame.Press(Keys.Escape);
+            Assert.True(mGame.StepUntil(() => mGame.TopScreen == menu && menu.IsActive, 2));
+        }
+
+        [Fact]
+        public void SpaceAfterTheTitleShowsTheLostControllerPopupThatTakesTheKeys()
+        {
+            Guide.SimulateTrialMode = true;
+            LoadingScreen.Load(mGame.ScreenManager, false, new TitleScreen());
+            Assert.True(mGame.StepUntil(() => mGame.TopScreen is TitleScreen && mGame.TopScreen.IsActive, 5));
+            mGame.Press(Keys.Enter);
+            Assert.True(mGame.StepUntil(() => mGame.TopScreen is MainMenuScreen && mGame.TopScreen.IsActive, 5));
+            GameScreen menu = mGame.TopScreen;
+
+            try
+            {
+                mGame.Press(Keys.Space);
+                Assert.True(mGame.StepUntil(() => mGame.TopScreen is ControllerSelectScreen, 2));
+                GameScreen popup = mGame.TopScreen;
+
+                // Enter would pick Start in the menu below; it stays where it is.
+                mGame.Press(Keys.Enter);
+                mGame.Wait(1);
+                Assert.Equal(new[] { menu, popup }, mGame.ScreenManager.GetScreens());
+            }
+            finally
+            {
+                InputController.ControllerDisconnected = false;
+                global::AvatarTower.AvatarTower.ShowControllerSelectScreen = false;
+                foreach (GameScreen screen in mGame.ScreenManager.GetScreens().OfType<ControllerSelectScreen>())
+                    mGame.ScreenManager.RemoveScreen(screen);
+            }
+        }
+
+        [Fact]
         public void StartThenJumpClimbsAPlatform()
         {
             Guide.SimulateTrialMode = false;
