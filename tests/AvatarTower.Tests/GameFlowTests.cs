@@ -87,7 +87,6 @@ namespace AvatarTower.Tests
         [Fact]
         public void SpaceAfterTheTitleShowsTheLostControllerPopupThatTakesTheKeys()
         {
-            Guide.SimulateTrialMode = true;
             LoadingScreen.Load(mGame.ScreenManager, false, new TitleScreen());
             Assert.True(mGame.StepUntil(() => mGame.TopScreen is TitleScreen && mGame.TopScreen.IsActive, 5));
             mGame.Press(Keys.Enter);
