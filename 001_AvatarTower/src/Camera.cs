@@ -38,7 +38,7 @@ namespace AvatarTower
             get
             {
                 // While shaking, the view is rebuilt from the shake offset on each read;
-                // afterwards the last shaken matrix stays cached.
+                // Update restores the unshaken view when the shake ends.
                 if (mShaking)
                 {
                     Vector3 pos = mPosition;
@@ -101,6 +101,7 @@ namespace AvatarTower
                 {
                     mShaking = false;
                     mShakeTimer = mShakeDuration;
+                    mView = Matrix.CreateLookAt(mPosition, mLookAt, Vector3.Up);
                 }
                 float strength = mShakeTimer / mShakeDuration;
 

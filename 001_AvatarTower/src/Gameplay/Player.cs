@@ -505,9 +505,8 @@ namespace AvatarTower.Gameplay
                 Environment.AddComboMessage(0);
             }
 
-            // Combo bonus is the square of the floors, e.g. 12 floors give 144. This writes the
-            // field directly, so ScoreAsString is not refreshed until Score is next set.
-            mScore += mComboLevelCount * mComboLevelCount;
+            // Combo bonus is the square of the floors, e.g. 12 floors give 144.
+            Score += mComboLevelCount * mComboLevelCount;
 
             if(mComboLevelCount > mBestCombo)
             {
@@ -520,9 +519,8 @@ namespace AvatarTower.Gameplay
         public void addStarScore(int starScore)
         {
             mStarScore += starScore;
-            // Stars count toward both the star total and the main score; like the combo bonus,
-            // this skips the Score setter.
-            mScore += starScore;
+            // Stars count toward both the star total and the main score.
+            Score += starScore;
         }
     }
 }

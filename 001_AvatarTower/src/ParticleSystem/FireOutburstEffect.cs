@@ -6,7 +6,7 @@ namespace AvatarTower.ParticleSystem
     class FireOutburstEffect : ParticleEffect
     {
         /// <summary>
-        /// Each pass adds six particles, so the burst totals 30.
+        /// Each pass adds five particles, so the burst totals 25.
         /// </summary>
         private const int maxParticles = 5;
 
@@ -22,9 +22,6 @@ namespace AvatarTower.ParticleSystem
                 partSystem.AddParticle(new Vector3(0, -180, 0), Vector3.Zero);
                 partSystem.AddParticle(new Vector3(65, -180, 0), Vector3.Zero);
                 partSystem.AddParticle(new Vector3(130, -180, 0), Vector3.Zero);
-                // The sixth spawn repeats the -130 point, so the left end gets twice as many
-                // particles.
-                partSystem.AddParticle(new Vector3(-130, -180, 0), Vector3.Zero);
             }
         }
 
