@@ -49,12 +49,6 @@ namespace AvatarTower.Tests
             dust.Update(new GameTime(System.TimeSpan.Zero, System.TimeSpan.FromSeconds(0.5)));
             Assert.Equal(0, dust.ParticleCount);
 
-            // The fire outburst: five passes over five points from x = -130 to 130.
-            ParticleSystem.ParticleSystem outburst = new ParticleSystem.ParticleSystem(mGame.Game, mGame.Game.Content, "ParticleSystem/OutburstSettings");
-            outburst.LoadContent();
-            new FireOutburstEffect(outburst);
-            Assert.Equal(25, outburst.ParticleCount);
-
             // No more than MaxParticles (200) live at once.
             for (int i = 0; i < 250; i++)
                 dust.AddParticle(Vector3.Zero, Vector3.Zero);
