@@ -62,7 +62,7 @@ namespace AvatarTower.Controller
             mInputQueue = inputQueue;
         }
 
-        public void AddUP()
+        public void AddUp()
         {
             AddUp(0);
         }

@@ -91,24 +91,24 @@ namespace AvatarTower.Gameplay
         private static void ChangeEffectUsedByModel(Model model, Effect replacementEffect)
         {
             Dictionary<Effect, Effect> effectMap = new Dictionary<Effect, Effect>();
-            foreach (ModelMesh part in model.Meshes)
+            foreach (ModelMesh mesh in model.Meshes)
             {
                 // Only works if every effect on the mesh is a BasicEffect; the foreach cast throws
                 // otherwise.
-                foreach (BasicEffect oldEffect in part.Effects)
+                foreach (BasicEffect oldEffect in mesh.Effects)
                 {
                     // The map shares one clone per original effect, so mesh parts that used the
                     // same effect still share its replacement.
                     if (!effectMap.ContainsKey(oldEffect))
                     {
-                        Effect tmp = replacementEffect.Clone();
-                        tmp.Parameters["Texture"].SetValue(oldEffect.Texture);
-                        tmp.Parameters["TextureEnabled"].SetValue(true);
-                        effectMap.Add(oldEffect, tmp);
+                        Effect newEffect = replacementEffect.Clone();
+                        newEffect.Parameters["Texture"].SetValue(oldEffect.Texture);
+                        newEffect.Parameters["TextureEnabled"].SetValue(true);
+                        effectMap.Add(oldEffect, newEffect);
                     }
                 }
 
-                foreach (ModelMeshPart meshPart in part.MeshParts)
+                foreach (ModelMeshPart meshPart in mesh.MeshParts)
                 {
                     // Runs after that mesh's map is filled, so every part effect has an entry.
                     meshPart.Effect = effectMap[meshPart.Effect];

@@ -35,9 +35,9 @@ namespace AvatarTower.GameplayStateManagement
         /// <summary>
         /// Constructor.
         /// </summary>
-        public ControllerSelectScreen(string mMessage)
+        public ControllerSelectScreen(string message)
         {
-            this.mMessage = mMessage;
+            mMessage = message;
 
             IsPopup = true;
             TransitionOnTime = TimeSpan.FromSeconds(0.2);

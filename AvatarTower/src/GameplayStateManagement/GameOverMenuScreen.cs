@@ -33,8 +33,8 @@ namespace AvatarTower.GameplayStateManagement {
         /// <summary>
         /// Constructor.
         /// </summary>
-        public GameOverMenuScreen(string mMessage, int score) {
-            this.mMessage = mMessage;
+        public GameOverMenuScreen(string message, int score) {
+            mMessage = message;
             this.score = score;
 
             // Trial mode never reads or writes the score store, and the message stays as passed
@@ -42,28 +42,26 @@ namespace AvatarTower.GameplayStateManagement {
             if (!Guide.IsTrialMode) {
                 // The query fetches at most 20 stored scores, the same cap as the list-length
                 // check below.
-                Highscores2.Highscore[] clist = Highscores2.Storage.Instance.QueryHighscores(null, null, null, null, 20);
-                bool highscoreBool = false;
+                Highscores2.Highscore[] highscores = Highscores2.Storage.Instance.QueryHighscores(null, null, null, null, 20);
+                bool beatsAnyScore = false;
                 bool newHighscore = true;
-                // highscoreBool becomes true once the score beats any stored entry, and
-                // newHighscore stays true only if it beats every one. With an empty store both
-                // stay true, so the very first score counts as a new highscore.
-                foreach (Highscores2.Highscore h in clist) {
+                // beatsAnyScore becomes true once the score beats any stored entry, and
+                // newHighscore stays true only if it beats every one. With an empty store
+                // newHighscore stays true, so the very first score counts as a new highscore.
+                foreach (Highscores2.Highscore h in highscores) {
                         if (score > h.Score) {
-                            highscoreBool = true;
+                            beatsAnyScore = true;
                         } else {
                             newHighscore = false;
                         }
                 }
                 if (newHighscore) {
-                    // The constructor parameter shadows the field, so this prefixes the original
-                    // message and replaces the field.
-                    this.mMessage = "NEW HIGHSCORE!\n\n" + mMessage;
+                    mMessage = "NEW HIGHSCORE!\n\n" + message;
                 }
 
                 // A score is saved if it beats some entry or the list still has room. With fewer
                 // than 20 stored, even the lowest score gets in.
-                if (highscoreBool || clist.Length < 20) {
+                if (beatsAnyScore || highscores.Length < 20) {
                     string playerTagName = "Local";
                     if (AvatarTower.gamer != null)
                         playerTagName = AvatarTower.gamer.Gamertag;

@@ -68,9 +68,9 @@ namespace AvatarTower.GameplayStateManagement
             }
             else
             {
-                IAudioManagerService tmpService = (IAudioManagerService)ScreenManager.Game.Services.GetService(typeof(IAudioManagerService));
+                IAudioManagerService audioManager = (IAudioManagerService)ScreenManager.Game.Services.GetService(typeof(IAudioManagerService));
                 // The song starts before loading, so it already plays on the loading screen.
-                tmpService.PlaySong("DST-GameOn", true);
+                audioManager.PlaySong("DST-GameOn", true);
                 LoadingScreen.Load(ScreenManager, true, new GameScreen[] { new GameplayScreen() });
             }
         }

@@ -34,9 +34,9 @@ namespace AvatarTower.GameplayStateManagement
         /// <summary>
         /// Constructors a new message box screen for the given message.
         /// </summary>
-        public MessageBoxScreen(string mMessage)
+        public MessageBoxScreen(string message)
         {
-            this.mMessage = mMessage;
+            mMessage = message;
 
             // As a popup, the screens beneath stay drawn; Draw darkens them.
             IsPopup = true;

@@ -33,10 +33,10 @@ namespace AvatarTower.GameplayStateManagement
         /// <summary>
         /// Constructor.
         /// </summary>
-        /// <param name="mMessage">Message</param>
-        public SimpleMessageBoxScreen(String mMessage)
+        /// <param name="message">Message</param>
+        public SimpleMessageBoxScreen(String message)
         {
-            this.mMessage = mMessage;
+            mMessage = message;
 
             // Popup, so the screens underneath stay drawn behind it.
             IsPopup = true;

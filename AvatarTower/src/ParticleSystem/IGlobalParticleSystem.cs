@@ -21,7 +21,7 @@ namespace AvatarTower.ParticleSystem
         /// Unlike the position-based effects above, this one takes only a height. The fire outburst
         /// below takes no position at all.
         /// </summary>
-        void AddSparkleOutburstEffect(Single y);
+        void AddSparkleOutburstEffect(float y);
 
         void AddFireOutburstEffect();
     }

@@ -9,20 +9,19 @@ namespace AvatarTower.ParticleSystem
         private const int maxParticles = 1;
 
         /// <summary>
-        /// The four systems are the red, green, blue and yellow sparkle systems; only the first is
-        /// passed to the base, which tracks the effect's lifetime.
+        /// Only the red system is passed to the base, which tracks the effect's lifetime.
         /// </summary>
-        public SparkleEffect(ParticleSystem partSystem1, ParticleSystem partSystem2, ParticleSystem partSystem3, ParticleSystem partSystem4, Vector3 position)
-            : base(partSystem1, position, 500)
+        public SparkleEffect(ParticleSystem redPartSystem, ParticleSystem greenPartSystem, ParticleSystem bluePartSystem, ParticleSystem yellowPartSystem, Vector3 position)
+            : base(redPartSystem, position, 500)
         {
             // One particle in each colour per call, so four particles in all; Player calls this
             // every frame while jumping in a combo.
             for (int i = 0; i < maxParticles; i++)
             {
-                partSystem1.AddParticle(mPosition, Vector3.Zero);
-                partSystem2.AddParticle(mPosition, Vector3.Zero);
-                partSystem3.AddParticle(mPosition, Vector3.Zero);
-                partSystem4.AddParticle(mPosition, Vector3.Zero);
+                redPartSystem.AddParticle(mPosition, Vector3.Zero);
+                greenPartSystem.AddParticle(mPosition, Vector3.Zero);
+                bluePartSystem.AddParticle(mPosition, Vector3.Zero);
+                yellowPartSystem.AddParticle(mPosition, Vector3.Zero);
             }
         }
 

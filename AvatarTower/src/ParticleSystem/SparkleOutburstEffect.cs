@@ -18,36 +18,36 @@ namespace AvatarTower.ParticleSystem
         /// The base position is centred at x = 0; the actual spawn points are the five fixed x
         /// values below, not that position.
         /// </summary>
-        public SparkleOutburstEffect(ParticleSystem partSystem1, ParticleSystem partSystem2, ParticleSystem partSystem3, ParticleSystem partSystem4, float y)
-            : base(partSystem1, new Vector3(0, y, 0), 500)
+        public SparkleOutburstEffect(ParticleSystem redPartSystem, ParticleSystem greenPartSystem, ParticleSystem bluePartSystem, ParticleSystem yellowPartSystem, float y)
+            : base(redPartSystem, new Vector3(0, y, 0), 500)
         {
             for (int i = 0; i < maxParticles; i++)
             {
                 // Five points 65 units apart span x from -130 to 130 at the given height; the same
                 // row is repeated for each colour system so the colours overlap.
-                partSystem1.AddParticle(new Vector3(-130, y, 0),Vector3.Zero);
-                partSystem1.AddParticle(new Vector3(-65, y, 0), Vector3.Zero);
-                partSystem1.AddParticle(new Vector3(0, y, 0), Vector3.Zero);
-                partSystem1.AddParticle(new Vector3(65, y, 0), Vector3.Zero);
-                partSystem1.AddParticle(new Vector3(130, y, 0), Vector3.Zero);
+                redPartSystem.AddParticle(new Vector3(-130, y, 0),Vector3.Zero);
+                redPartSystem.AddParticle(new Vector3(-65, y, 0), Vector3.Zero);
+                redPartSystem.AddParticle(new Vector3(0, y, 0), Vector3.Zero);
+                redPartSystem.AddParticle(new Vector3(65, y, 0), Vector3.Zero);
+                redPartSystem.AddParticle(new Vector3(130, y, 0), Vector3.Zero);
 
-                partSystem2.AddParticle(new Vector3(-130, y, 0), Vector3.Zero);
-                partSystem2.AddParticle(new Vector3(-65, y, 0), Vector3.Zero);
-                partSystem2.AddParticle(new Vector3(0, y, 0), Vector3.Zero);
-                partSystem2.AddParticle(new Vector3(65, y, 0), Vector3.Zero);
-                partSystem2.AddParticle(new Vector3(130, y, 0), Vector3.Zero);
+                greenPartSystem.AddParticle(new Vector3(-130, y, 0), Vector3.Zero);
+                greenPartSystem.AddParticle(new Vector3(-65, y, 0), Vector3.Zero);
+                greenPartSystem.AddParticle(new Vector3(0, y, 0), Vector3.Zero);
+                greenPartSystem.AddParticle(new Vector3(65, y, 0), Vector3.Zero);
+                greenPartSystem.AddParticle(new Vector3(130, y, 0), Vector3.Zero);
 
-                partSystem3.AddParticle(new Vector3(-130, y, 0), Vector3.Zero);
-                partSystem3.AddParticle(new Vector3(-65, y, 0), Vector3.Zero);
-                partSystem3.AddParticle(new Vector3(0, y, 0), Vector3.Zero);
-                partSystem3.AddParticle(new Vector3(65, y, 0), Vector3.Zero);
-                partSystem3.AddParticle(new Vector3(130, y, 0), Vector3.Zero);
+                bluePartSystem.AddParticle(new Vector3(-130, y, 0), Vector3.Zero);
+                bluePartSystem.AddParticle(new Vector3(-65, y, 0), Vector3.Zero);
+                bluePartSystem.AddParticle(new Vector3(0, y, 0), Vector3.Zero);
+                bluePartSystem.AddParticle(new Vector3(65, y, 0), Vector3.Zero);
+                bluePartSystem.AddParticle(new Vector3(130, y, 0), Vector3.Zero);
 
-                partSystem4.AddParticle(new Vector3(-130, y, 0), Vector3.Zero);
-                partSystem4.AddParticle(new Vector3(-65, y, 0), Vector3.Zero);
-                partSystem4.AddParticle(new Vector3(0, y, 0), Vector3.Zero);
-                partSystem4.AddParticle(new Vector3(65, y, 0), Vector3.Zero);
-                partSystem4.AddParticle(new Vector3(130, y, 0), Vector3.Zero);
+                yellowPartSystem.AddParticle(new Vector3(-130, y, 0), Vector3.Zero);
+                yellowPartSystem.AddParticle(new Vector3(-65, y, 0), Vector3.Zero);
+                yellowPartSystem.AddParticle(new Vector3(0, y, 0), Vector3.Zero);
+                yellowPartSystem.AddParticle(new Vector3(65, y, 0), Vector3.Zero);
+                yellowPartSystem.AddParticle(new Vector3(130, y, 0), Vector3.Zero);
             }
         }
 
