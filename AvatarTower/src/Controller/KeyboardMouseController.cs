@@ -43,48 +43,40 @@ namespace AvatarTower.Controller
                 return;
 
             // Held keys add their input on every update, not only at the moment they are pressed.
-            KeyboardState rightState = Keyboard.GetState(PlayerIndex.One);
-            if (rightState.IsKeyDown(Keys.D))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.D))
                 AddRight(7.5f);
 
-            KeyboardState leftState = Keyboard.GetState(PlayerIndex.One);
-            if (leftState.IsKeyDown(Keys.A))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.A))
                 AddLeft(7.5f);
 
-            KeyboardState jumpState = Keyboard.GetState(PlayerIndex.One);
-            if (jumpState.IsKeyDown(Keys.W))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.W))
                 AddUp(2.5f);
 
             // Cleared before the menu keys are read; the Add calls for menu keys are expected to
             // set it when a menu input is taken.
             MenuKeyPressed = false;
 
-            KeyboardState enterState = Keyboard.GetState(PlayerIndex.One);
-            if (enterState.IsKeyDown(Keys.Enter))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Enter))
             {
                 AddMenuSelect();
             }
 
-            KeyboardState escState = Keyboard.GetState(PlayerIndex.One);
-            if (escState.IsKeyDown(Keys.Escape))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Escape))
             {
                 AddMenuCancel();
             }
 
-            KeyboardState upState = Keyboard.GetState(PlayerIndex.One);
-            if (upState.IsKeyDown(Keys.Up))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Up))
             {
                 AddMenuUp();
             }
 
-            KeyboardState downState = Keyboard.GetState(PlayerIndex.One);
-            if (downState.IsKeyDown(Keys.Down))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Down))
             {
                 AddMenuDown();
             }
 
-            KeyboardState submitState = Keyboard.GetState(PlayerIndex.One);
-            if (submitState.IsKeyDown(Keys.Back))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Back))
             {
                 AddMenuSubmit();
             }
@@ -92,9 +84,7 @@ namespace AvatarTower.Controller
             // Space only disconnects after a player index has been chosen.
             if (mPlayerIndexSelected)
             {
-                KeyboardState disconnectState = Keyboard.GetState(PlayerIndex.One);
-
-                if (disconnectState.IsKeyDown(Keys.Space))
+                if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Space))
                 {
                     mControllerDisconnected = true;
                 }

@@ -85,7 +85,7 @@ namespace AvatarTower.Gameplay
         public void Update(GameTime gameTime)
         {
             // Turns by one radian per second of game time.
-            mRotAngle += (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+            mRotAngle += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
         }
 
         private static void ChangeEffectUsedByModel(Model model, Effect replacementEffect)

@@ -51,7 +51,7 @@ namespace AvatarTower.Gameplay
         /// <summary>
         /// Shared by every instance and by the static AddComboMessage.
         /// </summary>
-        private static Random mRandom = new Random((Int32)(DateTime.Now.Ticks));
+        private static Random mRandom = new Random((int)DateTime.Now.Ticks);
 
         public static float mScrollTimer = 0.0f;
         public static float MaxScrollTime = 30000.0f;
@@ -362,7 +362,7 @@ namespace AvatarTower.Gameplay
             if (mComboMessageTimer > 0)
             {
                 // Time is in milliseconds. The message is hidden once its 1000 ms run out.
-                mComboMessageTimer -= (float)gameTime.ElapsedGameTime.Milliseconds;
+                mComboMessageTimer -= gameTime.ElapsedGameTime.Milliseconds;
                 if (mComboMessageTimer <= 0)
                 {
                     mComboMessageIndex = -1;
@@ -424,10 +424,8 @@ namespace AvatarTower.Gameplay
             for (int i = 0; i < mPlatforms.Count; i++)
             {
                 Platform p = mPlatforms[i];
-                Boolean c = p.IsCollapsed;
-
                 // Collapsed platforms neither count for level-ups nor carry the player.
-                if (c)
+                if (p.IsCollapsed)
                 {
                     continue;
                 }
@@ -741,11 +739,10 @@ namespace AvatarTower.Gameplay
             if (Settings.EnableEdgeDetect)
             {
                 Vector2 screenResolution = new Vector2(mSceneRenderTarget.Width, mSceneRenderTarget.Height);
-                Texture2D normalDepthTexture = mNormalDepthRenderTarget;
                 parameters["EdgeWidth"].SetValue(Settings.EdgeWidth);
                 parameters["EdgeIntensity"].SetValue(Settings.EdgeIntensity);
                 parameters["ScreenResolution"].SetValue(screenResolution);
-                parameters["NormalDepthTexture"].SetValue(normalDepthTexture);
+                parameters["NormalDepthTexture"].SetValue(mNormalDepthRenderTarget);
 
                 
                 // Choose between normal or edge detect rendering.

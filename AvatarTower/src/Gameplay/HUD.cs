@@ -156,14 +156,14 @@ namespace AvatarTower.Gameplay
             // The gauge fills 245 pixels up from y = 506; at half the combo time it is 122 pixels
             // tall.
             int comboHeight = (int)((mPlayer.ComboTimer / mPlayer.ComboMaxTime) * 245.0f);
-            mSpriteBatch.Draw(mCombo, new Rectangle((int)1135, (int)(506 - comboHeight), (int)38, (int)comboHeight), Color.White);
+            mSpriteBatch.Draw(mCombo, new Rectangle(1135, 506 - comboHeight, 38, comboHeight), Color.White);
 
             for (int i = 0; i < mMessages.Count; i++)
             {
                 HUDMessage hudMessage = mMessages[i];
 
                 // Alpha falls off linearly with the remaining life: 7000 of 14000 left gives 127.
-                Color color = new Color((int)hudMessage.Color.R, (int)hudMessage.Color.G, (int)hudMessage.Color.B, (byte)(((float)hudMessage.LifeTime / (float)MESSAGE_LIFETIME) * 255.0f));
+                Color color = new Color(hudMessage.Color.R, hudMessage.Color.G, hudMessage.Color.B, (byte)(((float)hudMessage.LifeTime / MESSAGE_LIFETIME) * 255.0f));
                 // The first message sits 64 pixels above the bottom offset, and each later one is
                 // 32 pixels higher.
                 mSpriteBatch.DrawString(mFont, hudMessage.Message, new Vector2(mOffsetX, mOffsetY - (32 * (i + 1) + 32)), color);

@@ -302,7 +302,7 @@ namespace AvatarTower.Gameplay
                 {
                     // A new random tilt of up to ±0.14 radians for each block on each frame gives
                     // the shaking look.
-                    angle = (float)mRand.Next(-14, 14) / 100.0f;
+                    angle = mRand.Next(-14, 14) / 100.0f;
                 }
 
                 effect.Parameters["World"].SetValue(mCam.World * Matrix.CreateRotationZ(angle) * Matrix.CreateTranslation(block.Position));
@@ -342,7 +342,7 @@ namespace AvatarTower.Gameplay
             mCollapseTimer -= gameTime.ElapsedGameTime.Milliseconds;
             // Shaking starts once no more than a quarter of the base collapse time remains, which
             // is 1750 ms.
-            if (((float)mCollapseTimer / (float)COLLAPSE_TIME) <= 0.25f)
+            if ((mCollapseTimer / COLLAPSE_TIME) <= 0.25f)
             {
                 mIsShaking = true;
             }
@@ -369,7 +369,7 @@ namespace AvatarTower.Gameplay
             }
             else
             {
-                width = (float)mRand.Next((int)PLATFORM_LEVEL_MIN_WIDTH, (int)PLATFORM_LEVEL_MAX_WIDTH);
+                width = mRand.Next((int)PLATFORM_LEVEL_MIN_WIDTH, (int)PLATFORM_LEVEL_MAX_WIDTH);
                 // The width is rounded down to whole blocks: 137 becomes 120.
                 width = width - (width % BLOCK_SIZE);
                 // Keeps the platform within ±150 of the centre: a width of 120 gives a position

@@ -74,8 +74,7 @@ namespace AvatarTower.GameplayStateManagement
             // is back.
             if (currentGamePadState.IsConnected)
             {
-                GamePadState state = GamePad.GetState(Controller.InputController.PlayerIndex);
-                if (state.IsButtonDown(Buttons.Start))
+                if (currentGamePadState.IsButtonDown(Buttons.Start))
                 {
                     controllerReactivated();
                 }

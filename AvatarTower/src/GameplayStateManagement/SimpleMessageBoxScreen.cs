@@ -106,10 +106,10 @@ namespace AvatarTower.GameplayStateManagement
 
             // Alpha is TransitionAlpha cast to int, so it follows the screen's fade in and fade
             // out.
-            spriteBatch.Draw(mBackgroundTexture, rect, new Color(255, 255, 255, (int)TransitionAlpha));
+            spriteBatch.Draw(mBackgroundTexture, rect, new Color(255, 255, 255, TransitionAlpha));
 
 
-            spriteBatch.DrawString(font, mMessage, textPosition, new Color (255, 255, 255, (int)TransitionAlpha));
+            spriteBatch.DrawString(font, mMessage, textPosition, new Color (255, 255, 255, TransitionAlpha));
 
             spriteBatch.End();
         }

@@ -21,7 +21,7 @@ namespace AvatarTower.ParticleSystem
         }
         public virtual void Update(GameTime gameTime)
         {
-            mLifeTime -= (float)gameTime.ElapsedGameTime.Milliseconds;
+            mLifeTime -= gameTime.ElapsedGameTime.Milliseconds;
         }
         public virtual void Draw(GameTime gameTime)
         {
