@@ -374,7 +374,7 @@ namespace AvatarTower.Gameplay
                 width = width - (width % BLOCK_SIZE);
                 // Keeps the platform within ±150 of the centre: a width of 120 gives a position
                 // from -90 to 89.
-                posX = mRand.Next((int)(-150f + (width / 2)), (int)(150f - (width / 2)));
+                posX = mRand.Next((int)(-Environment.BORDER_X + (width / 2)), (int)(Environment.BORDER_X - (width / 2)));
             }
 
             // The theme changes every THEME_PLATFORMS platforms and wraps after THEME_COUNT

@@ -303,9 +303,9 @@ namespace AvatarTower.Gameplay
             else if( (mAcceleration.X < 0 && mVelocity.X > 0) || 
                      (mAcceleration.X > 0 && mVelocity.X < 0))
             {
-                // Pushing against the current direction brakes harder, about 0.9 squared, before
+                // Pushing against the current direction brakes harder, 0.9 squared, before
                 // adding the new acceleration, so turning around is quicker.
-                mVelocity.X *= 0.80999994f;
+                mVelocity.X *= CONSTANT_DECELERATION * CONSTANT_DECELERATION;
                 mVelocity.X += mAcceleration.X;
             }
             else
