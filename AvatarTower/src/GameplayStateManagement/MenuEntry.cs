@@ -91,7 +91,7 @@ namespace AvatarTower.GameplayStateManagement
             Color color = isSelected ? Color.Red : Color.White;
 
             // Modify the alpha to fade text out during transitions.
-            color = new Color(color.R, color.G, color.B, (byte)screen.TransitionAlpha);
+            color = new Color(color.R, color.G, color.B, screen.TransitionAlpha);
 
             // The screen must already be attached to a ScreenManager that has a batch and a font.
             ScreenManager screenManager = screen.ScreenManager;
