@@ -104,8 +104,7 @@ namespace AvatarTower.GameplayStateManagement
             spriteBatch.Begin();
 
 
-            // Alpha is TransitionAlpha cast to int, so it follows the screen's fade in and fade
-            // out.
+            // Alpha is TransitionAlpha, so it follows the screen's fade in and fade out.
             spriteBatch.Draw(mBackgroundTexture, rect, new Color(255, 255, 255, TransitionAlpha));
 
 
